@@ -1,0 +1,61 @@
+using System.Runtime.InteropServices.ComTypes;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace Utage.HL.AdvDanmu
+{
+    public class DanmuPlayList
+    {
+        private DanmuScenarioData _currentScenario;
+        public DanmuScenarioData CurrentScenario => _currentScenario;
+
+        // 当前播放区中接收的所有弹幕数据
+        private DanmakuLabelData _labelData;
+
+        public void Init()
+        {
+            _labelData = new DanmakuLabelData();
+        }
+
+        public void Add(DanmakuResponseData data)
+        {
+            foreach (var item in data.DataList)
+            {
+                if (_labelData.ContainsKey(item.ScenarioId))
+                {
+                    _labelData[item.ScenarioId].Add(item);
+                }
+                else
+                {
+                    DanmuScenarioData scenarioData = new DanmuScenarioData();
+                    scenarioData.Add(item);
+                    _labelData.Add(item.ScenarioId, scenarioData);
+                }
+            }
+        }
+
+        public bool Contains(int scnId)
+        {
+            if (_labelData == null)
+            {
+                return false;
+            }
+            return _labelData.ContainsKey(scnId);
+        }
+
+        public DanmuScenarioData GetLineData(int scnId)
+        {
+            if (_labelData.ContainsKey(scnId))
+            {
+                _currentScenario = _labelData[scnId];
+                return _currentScenario;
+            }
+            return null;
+        }
+
+        public void AddDataToCurrentScenario(DanmakuJsonData jsonData)
+        {
+            _currentScenario.Add(jsonData);
+        }
+    }
+}
