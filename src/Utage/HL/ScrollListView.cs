@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Utage.HL
+{
+    /// <summary>
+    /// A list of clones of itemPrefab under content (this object when content is unset).
+    /// </summary>
+    public class ScrollListView : MonoBehaviour
+    {
+        public GameObject itemPrefab;
+        public Transform content;
+
+        private readonly List<GameObject> items = new List<GameObject>();
+
+        public void CreateItems(int count, Action<GameObject, int> callback)
+        {
+            Transform parent = content != null ? content : transform;
+            for (int i = 0; i < count; i++)
+            {
+                GameObject item = Instantiate(itemPrefab, parent);
+                item.SetActive(true);
+                items.Add(item);
+                callback(item, i);
+            }
+        }
+
+        public void ClearItems()
+        {
+            foreach (GameObject item in items)
+            {
+                Destroy(item);
+            }
+            items.Clear();
+        }
+    }
+}
