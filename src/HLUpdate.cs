@@ -9,7 +9,7 @@ public class HLUpdate : MonoBehaviour
 {
     [Header("开启更新登陆流程")]
     public bool OpenUpdate;
-    string updateUrl;
+    public string updateUrl = "http://203.0.113.10:6868/";
     string perUrl;
     string ver;
 
@@ -39,7 +39,6 @@ public class HLUpdate : MonoBehaviour
     {
         ver = "version.ver";
         perUrl = Application.persistentDataPath + "/";
-        updateUrl = "http://203.0.113.10:6868/";
 
     }
 

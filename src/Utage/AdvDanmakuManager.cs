@@ -29,8 +29,8 @@ namespace Utage {
         public DanmakuNetworkManager danmakuNetworkManager;
         public CanvasGroup danmakuCanvas;
 
-        string SendURL = "https://s0.danmaku-service.example/api/works/tricoloves/danmaku/post";
-        string GetURL = "https://s0.danmaku-service.example/api/works/tricoloves/danmaku/get";
+        public string SendURL = "https://s0.danmaku-service.example/api/works/tricoloves/danmaku/post";
+        public string GetURL = "https://s0.danmaku-service.example/api/works/tricoloves/danmaku/get";
 
         StringSearchEx searchEx;
 
