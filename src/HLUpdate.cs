@@ -196,7 +196,7 @@ public class HLUpdate : MonoBehaviour
     {
         StopAllCoroutines();
         tipsUI.ShowTips(error, HLTipsUI.TipsType.error);
-
+        getLocalVerStep = getSerVerStep = false;
         StartUpdate();
     }
 

@@ -17,7 +17,7 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear, InSine, OutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InExpo, OutExpo, InBack, OutBack
+        Linear, OutQuad, OutExpo, InBack, OutBack
     }
 
     public abstract class Tween
@@ -175,13 +175,6 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1 - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1 - (1 - t) * (1 - t) * (1 - t);
-                case Ease.InExpo: return (float)Math.Pow(2, 10 * (t - 1));
                 case Ease.OutExpo: return 1 - (float)Math.Pow(2, -10 * t);
                 case Ease.InBack: return t * t * ((s + 1) * t - s);
                 case Ease.OutBack: t -= 1; return t * t * ((s + 1) * t + s) + 1;

@@ -759,6 +759,7 @@ namespace UnityEngine
             invokes.Clear();
             Exceptions.Clear();
             posted.Clear();
+            SceneManagement.SceneManager.pending = null;
         }
 
         internal static void Report(Exception ex)

@@ -246,7 +246,7 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static readonly List<string> LoadedScenes = new List<string>();
-        static string pending;
+        internal static string pending;
 
         public static void LoadScene(string sceneName)
         {
