@@ -220,8 +220,7 @@ public class AdvStandMode : UguiView
         currentName = currentPose.levels[currentLevel];
         currentDress = currentPose.dresses[0];
         currentFace = currentPose.faces[0];
-        // The action starts as the first face entry, not the first action entry.
-        currentAction = currentPose.faces[0];
+        currentAction = currentPose.actions[0];
 
         UpdateView(currentPoses);
     }
@@ -338,10 +337,11 @@ public class AdvStandMode : UguiView
         {
 
             // On the first background change the starting background is read back from the engine
-            // rather than saved as the previous one.
+            // and saved as the previous one too.
             if (currentBg == null)
             {
                 currentBg = engine.Param.GetParameterString(ParamKeyBg);
+                engine.Param.SetParameter<string>(ParamKeyPrevBg, currentBg);
             }
             else
             {
