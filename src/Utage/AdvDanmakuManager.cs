@@ -149,9 +149,8 @@ namespace Utage {
 
             for (int x = i; x < commands.Count; x++) {
 
-                // The check runs before adding, so up to preloadCount + 1 scenes (6) can be
-                // requested.
-                if (danmakuRequestDataBody.Scns.Count > preloadCount) {
+                // At most preloadCount scenes are requested.
+                if (danmakuRequestDataBody.Scns.Count >= preloadCount) {
                     break;
                 }
 

@@ -113,6 +113,7 @@ namespace Utage.HL.AdvDanmu
             ThemePanel.Close();
             _view = null;
             _themePanel = null;
+            _noData = null;
         }
     }
 }

@@ -23,7 +23,11 @@ namespace Utage.HL.AdvDanmu
             {
                 if (_labelData.ContainsKey(item.ScenarioId))
                 {
-                    _labelData[item.ScenarioId].Add(item);
+                    // A scene asked again (or replayed from the cache) keeps each comment id once.
+                    if (!_labelData[item.ScenarioId].Exists(d => d.DanmakuId == item.DanmakuId))
+                    {
+                        _labelData[item.ScenarioId].Add(item);
+                    }
                 }
                 else
                 {
@@ -47,7 +51,9 @@ namespace Utage.HL.AdvDanmu
         {
             if (_labelData.ContainsKey(scnId))
             {
-                _currentScenario = _labelData[scnId];
+                // A copy, as playing takes comments off the queue; the scene can be played again.
+                _currentScenario = new DanmuScenarioData();
+                _currentScenario.AddRange(_labelData[scnId]);
                 return _currentScenario;
             }
             return null;
