@@ -19,13 +19,17 @@ public class HLWebRequest : MonoBehaviour
     }
 
     /// <summary>
-    /// Posts JSON and passes the reply as UTF-8 text; failures never reach the callback and
-    /// response may be null.
+    /// Posts JSON and passes the reply as UTF-8 text; no response or a non-2xx status goes to fail.
     /// </summary>
-    public void Post_BestHttp(string url,string data, Action<string> success = null)
+    public void Post_BestHttp(string url,string data, Action<string> success = null, Action<string> fail = null)
     {
         OnRequestFinishedDelegate OnFinish = (HTTPRequest re, HTTPResponse response) =>
         {
+            if (response == null || response.StatusCode < 200 || response.StatusCode >= 300)
+            {
+                fail?.Invoke(response == null ? "no response" : "HTTP " + response.StatusCode);
+                return;
+            }
             success?.Invoke(Encoding.UTF8.GetString(response.Data));
         };
         HTTPRequest request;

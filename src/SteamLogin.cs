@@ -172,7 +172,7 @@ public class SteamLogin : MonoBehaviour
 
     public void Login(Action<string> CallBack)
     {
-        HLWebRequest.instance.Post_BestHttp(loginUrl, GetLoginPostData(), CallBack);
+        HLWebRequest.instance.Post_BestHttp(loginUrl, GetLoginPostData(), CallBack, PostFailCallBack);
     }
 
     public string GetLoginPostData()
