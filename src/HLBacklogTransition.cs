@@ -88,13 +88,12 @@ public class HLBacklogTransition : MonoBehaviour
     }
 
     /// <summary>
-    /// Open and close share the one duration; the delay argument is never stored, so a call like
-    /// (0.8, 0.4) only sets both durations to 0.8.
+    /// Sets the open duration and the close duration, e.g. (0.8, 0.4).
     /// </summary>
-    public void SetDurationValue(float duration, float delay)
+    public void SetDurationValue(float duration, float closeDuration)
     {
         this.duration = duration;
-        closeDuration = duration;
+        this.closeDuration = closeDuration;
     }
 
     public void PlayRibbonAnim()

@@ -33,6 +33,7 @@ public class HLSaveLoadTransition : MonoBehaviour, ITransition
         IsPlaying = true;
         ResetAnimationValues();
 
+        tween?.Kill();
         tween = DOTween.Sequence();
         // Auto-kill is off so the finished sequence is kept and OnClose can play the same sequence
         // backwards.
@@ -82,7 +83,7 @@ public class HLSaveLoadTransition : MonoBehaviour, ITransition
 
     public void OnCloseAnimationEnd()
     {
-        // The kept sequence is killed only after rewinding, so each open builds a new one.
+        // The kept sequence is killed after rewinding, so each open builds a new one.
         tween.Kill(false);
         IsPlaying = false;
     }

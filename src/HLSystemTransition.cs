@@ -30,6 +30,7 @@ public class HLSystemTransition : MonoBehaviour, ITransition
         IsPlaying = true;
         ResetAnimationValues();
 
+        tween?.Kill();
         tween = DOTween.Sequence();
         // The sequence is kept after it finishes so that closing can replay it in reverse.
         tween.SetAutoKill(false);
