@@ -15,5 +15,12 @@ public abstract class PlayerTest : IDisposable
     public virtual void Dispose()
     {
         HostPlayer.Reset();
+        try
+        {
+            Directory.Delete(Application.persistentDataPath, true);
+        }
+        catch (IOException)
+        {
+        }
     }
 }
