@@ -10,10 +10,7 @@ namespace BestHTTP
     public enum HTTPMethods
     {
         Get,
-        Head,
-        Post,
-        Put,
-        Delete
+        Post
     }
 
     public delegate void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response);

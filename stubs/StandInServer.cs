@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -35,7 +34,6 @@ public class StandInServer
 
     public int Port { get; private set; }
     public string BaseUrl => "http://127.0.0.1:" + Port + "/";
-    public string Url => BaseUrl;
     public string GetUrl => BaseUrl + "danmaku/get";
     public string PostUrl => BaseUrl + "danmaku/post";
     public string LoginUrl => BaseUrl + "login";
@@ -102,11 +100,6 @@ public class StandInServer
     public void MarkOwned(string steamId)
     {
         lock (gate) owned.Add(steamId);
-    }
-
-    public static string Md5Signature(string json, string key)
-    {
-        return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(json + key)));
     }
 
     async Task Serve()
@@ -215,7 +208,7 @@ public class StandInServer
             error = Failed(1002, "missing data");
             return null;
         }
-        if ((string)root["sig"] != Md5Signature(data.ToString(Formatting.None), SignatureKey))
+        if ((string)root["sig"] != StringEncryption.Md5Signature(data.ToString(Formatting.None), SignatureKey))
         {
             error = Failed(1003, "bad signature");
             return null;

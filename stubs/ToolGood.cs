@@ -14,7 +14,6 @@ namespace ToolGood.Words
             this.keywords = keywords
                 .Where(k => !string.IsNullOrWhiteSpace(k))
                 .Select(k => k.Trim())
-                .Distinct()
                 .ToArray();
         }
 

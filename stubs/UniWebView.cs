@@ -1,34 +1,23 @@
 // Stand-in for UniWebView (in-app web view): no rendering; records loads, and the host delivers navigations with Navigate.
 using System;
 using System.Collections.Generic;
+using System.Web;
 using UnityEngine;
 
 public class UniWebViewMessage
 {
-    public string RawMessage { get; }
     public string Scheme { get; }
-    public string Path { get; }
     public Dictionary<string, string> Args { get; } = new Dictionary<string, string>();
 
-    // Parses "scheme://path?key=value&..." with url-decoded values.
+    // "scheme://path?key=value&..." with url-decoded values.
     public UniWebViewMessage(string rawMessage)
     {
-        RawMessage = rawMessage;
-        int schemeEnd = rawMessage.IndexOf("://", StringComparison.Ordinal);
-        Scheme = schemeEnd < 0 ? "" : rawMessage.Substring(0, schemeEnd);
-        string rest = schemeEnd < 0 ? rawMessage : rawMessage.Substring(schemeEnd + 3);
-        int queryStart = rest.IndexOf('?');
-        Path = Uri.UnescapeDataString(queryStart < 0 ? rest : rest.Substring(0, queryStart));
-        if (queryStart < 0)
+        var uri = new Uri(rawMessage);
+        Scheme = uri.Scheme;
+        var query = HttpUtility.ParseQueryString(uri.Query);
+        foreach (string key in query)
         {
-            return;
-        }
-        foreach (string pair in rest.Substring(queryStart + 1).Split('&', StringSplitOptions.RemoveEmptyEntries))
-        {
-            int eq = pair.IndexOf('=');
-            string key = eq < 0 ? pair : pair.Substring(0, eq);
-            string value = eq < 0 ? "" : pair.Substring(eq + 1);
-            Args[Uri.UnescapeDataString(key.Replace('+', ' '))] = Uri.UnescapeDataString(value.Replace('+', ' '));
+            Args[key] = query[key];
         }
     }
 }

@@ -29,11 +29,10 @@ namespace Utage
         public void CreateItems(int page)
         {
             ClearItems();
-            Transform parent = grid != null ? grid : transform;
             int end = Math.Min(count, (page + 1) * maxItemPerPage);
             for (int i = page * maxItemPerPage; i < end; i++)
             {
-                GameObject item = Instantiate(itemPrefab, parent);
+                GameObject item = Instantiate(itemPrefab, grid);
                 item.SetActive(true);
                 items.Add(item);
                 callback?.Invoke(item, i);

@@ -46,20 +46,9 @@ namespace UnityEngine
             return ReferenceEquals(o, null) || o.destroyed;
         }
 
-        public static T Instantiate<T>(T original) where T : Object
+        public static GameObject Instantiate(GameObject original, Transform parent)
         {
-            return Instantiate(original, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                throw new ArgumentException("Only GameObjects and components can be instantiated here");
-            }
-            var map = Cloner.CloneTree(source, parent);
-            return (T)map[original];
+            return (GameObject)Cloner.CloneTree(original, parent)[original];
         }
 
         public static void Destroy(Object obj)
@@ -322,11 +311,6 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return gameObject.GetComponents<T>();
@@ -548,12 +532,7 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
-        }
-
-        public void SetParent(Transform newParent)
-        {
-            SetParent(newParent, true);
+            set { SetParent(value, true); }
         }
 
         public void SetParent(Transform newParent, bool worldPositionStays)

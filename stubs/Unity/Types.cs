@@ -21,8 +21,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero => new Vector2(0, 0);
-
         public static implicit operator Vector3(Vector2 v)
         {
             return new Vector3(v.x, v.y, 0);
@@ -45,22 +43,11 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
 
         public static implicit operator Vector2(Vector3 v)
         {
             return new Vector2(v.x, v.y);
-        }
-
-        public static Vector3 operator +(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        }
-
-        public static Vector3 operator -(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
         public static Vector3 operator *(Vector3 a, float d)
@@ -87,7 +74,6 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color yellow => new Color(1, 0.92f, 0.016f);
@@ -284,7 +270,6 @@ namespace UnityEngine
         }
 
         public string text => System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
-        public byte[] bytes => data;
     }
 
     /// <summary>Loads files under dataPath/Resources by path without extension.</summary>
@@ -397,12 +382,10 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public Shader replacementShader { get; private set; }
-        public string replacementTag { get; private set; }
 
         public void SetReplacementShader(Shader shader, string replacementTag)
         {
             replacementShader = shader;
-            this.replacementTag = replacementTag;
         }
     }
 

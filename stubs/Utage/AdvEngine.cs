@@ -17,17 +17,15 @@ namespace Utage
         public AdvSaveManager SaveManager { get; } = new AdvSaveManager();
         public AdvScenarioPlayer ScenarioPlayer { get; } = new AdvScenarioPlayer();
 
-        // The scene may set these; otherwise they live on the engine's object.
+        // They live on the engine's object.
         public AdvConfig Config
         {
             get { return config != null ? config : config = gameObject.GetComponentCreateIfMissing<AdvConfig>(); }
-            set { config = value; }
         }
 
         public AdvUiManager UiManager
         {
             get { return uiManager != null ? uiManager : uiManager = gameObject.GetComponentCreateIfMissing<AdvUiManager>(); }
-            set { uiManager = value; }
         }
 
         public Utage.HL.HLEngine HLEngine => GetComponent<Utage.HL.HLEngine>();
@@ -35,7 +33,6 @@ namespace Utage
         public List<string> JumpedLabels { get; } = new List<string>();
         public string LastJump => JumpedLabels.Count > 0 ? JumpedLabels[JumpedLabels.Count - 1] : null;
         public bool IsEndScenario { get; private set; }
-        public AdvCommand CurrentCommand { get; private set; }
 
         public void JumpScenario(string label)
         {
@@ -61,7 +58,6 @@ namespace Utage
             {
                 list.Add(command);
             }
-            CurrentCommand = command;
             if (command is AdvCommandText text && text.Danmaku != 0)
             {
                 FindObjectOfType<AdvDanmakuManager>()?.ShowDanmaku(text.Danmaku, text);

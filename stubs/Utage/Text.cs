@@ -11,11 +11,8 @@ namespace Utage
 {
     public class TextParser
     {
-        public string OriginalText { get; }
-
         public TextParser(string text)
         {
-            OriginalText = text;
         }
     }
 
@@ -35,19 +32,20 @@ namespace Utage
         public static Func<string, TextParser> CreateCustomTextParser;
         public static Func<string, string> MakeCustomLogText;
 
-        public string OriginalText { get; }
+        readonly string originalText;
+
         public TextParser Parser { get; }
 
         public TextData(string text)
         {
-            OriginalText = text;
+            originalText = text;
             Parser = CreateCustomTextParser != null ? CreateCustomTextParser(text) : new TextParser(text);
         }
 
         /// <summary>The backlog's text: through the custom hook when one is set.</summary>
         public string MakeLogText()
         {
-            return MakeCustomLogText != null ? MakeCustomLogText(OriginalText) : OriginalText;
+            return MakeCustomLogText != null ? MakeCustomLogText(originalText) : originalText;
         }
     }
 
@@ -153,8 +151,6 @@ namespace Utage
     public class AdvUguiSelection : MonoBehaviour
     {
         protected AdvSelection data;
-
-        public AdvSelection Data => data;
 
         public virtual void Init(AdvSelection data, Action<AdvUguiSelection> ButtonClickedEvent)
         {

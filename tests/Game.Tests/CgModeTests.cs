@@ -21,6 +21,7 @@ public class CgModeTests : PlayerTest
         item.nextButton = Build.Button("Next", item.transform, item.OnNextButtonClick);
         var page = item.ValuePage = Build.Add<CgModeDiffValuePage>("Page", root, false);
         page.listView = Build.Add<ScrollListView>("List", page.transform);
+        page.listView.content = page.listView.transform;
         page.listView.itemPrefab = Build.Button("Value", Build.Object("Prefabs", root, false).transform).gameObject;
         item.Init(new List<string> { "a", "b", "c" }, true);
         HostPlayer.Step();

@@ -48,7 +48,7 @@ public class WebRequestTests : PlayerTest
     {
         string getError = null, postError = null;
         web.StartCoroutine(web.Get(server.FilesUrl + "missing.bin", null, b => getError = "got", e => getError = e));
-        web.StartCoroutine(web.Post(server.Url + "missing", "{}", d => postError = "posted", e => postError = e));
+        web.StartCoroutine(web.Post(server.BaseUrl + "missing", "{}", d => postError = "posted", e => postError = e));
         Assert.True(HostPlayer.RunUntil(() => getError != null && postError != null, 60));
         Assert.Contains("404", getError);
         Assert.Contains("404", postError);

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Utage.HL
 {
     /// <summary>
-    /// A list of clones of itemPrefab under content (this object when content is unset).
+    /// A list of clones of itemPrefab under content.
     /// </summary>
     public class ScrollListView : MonoBehaviour
     {
@@ -16,10 +16,9 @@ namespace Utage.HL
 
         public void CreateItems(int count, Action<GameObject, int> callback)
         {
-            Transform parent = content != null ? content : transform;
             for (int i = 0; i < count; i++)
             {
-                GameObject item = Instantiate(itemPrefab, parent);
+                GameObject item = Instantiate(itemPrefab, content);
                 item.SetActive(true);
                 items.Add(item);
                 callback(item, i);
