@@ -637,7 +637,8 @@ namespace UnityEngine
 
     /// <summary>
     /// The stand-in player's frame loop (not Unity API): the host or a test calls Step/Run; other threads hand
-    /// work to the loop with Post.
+    /// work to the loop with Post. As in Unity, the loop's thread has a synchronization context that posts to it,
+    /// so continuations after await run in a frame and what an async void method throws is logged.
     /// </summary>
     public static class HostPlayer
     {
@@ -647,6 +648,15 @@ namespace UnityEngine
         internal static readonly List<KeyValuePair<float, Action>> invokes = new List<KeyValuePair<float, Action>>();
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly FrameContext context = new FrameContext();
+
+        sealed class FrameContext : System.Threading.SynchronizationContext
+        {
+            public override void Post(System.Threading.SendOrPostCallback d, object state)
+            {
+                HostPlayer.Post(() => d(state));
+            }
+        }
 
         /// <summary>Exceptions thrown by scripts during frames and messages, which Unity logs and goes on.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -658,6 +668,7 @@ namespace UnityEngine
 
         public static void Step(float dt = 0.02f)
         {
+            System.Threading.SynchronizationContext.SetSynchronizationContext(context);
             System.Threading.Thread.Sleep(1);
             Time.frameCount++;
             Time.deltaTime = dt;

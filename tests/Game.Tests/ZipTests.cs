@@ -7,7 +7,8 @@ using Ionic.Zip;
 using UnityEngine;
 using Xunit;
 
-// J14: DotNetZipCompressTool makes archives, DotNetZipExtract unpacks them with progress and skips entries leaving the folder.
+// J14: DotNetZipCompressTool makes archives, DotNetZipExtract unpacks them with progress and skips entries leaving the folder;
+// a missing archive is logged on the frame loop and the process goes on.
 public class ZipTests : PlayerTest
 {
     string Dir(string name) => Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, name)).FullName;
@@ -29,6 +30,11 @@ public class ZipTests : PlayerTest
         HostPlayer.Step();
         Assert.Equal(new[] { "1/2", "2/2" }, steps);
         Assert.Equal("B", File.ReadAllText(Path.Combine(fromBytes, "b.txt")));
+
+        z.Unzip(Path.Combine(src, "missing.zip"), fromFile);
+        HostPlayer.Step();
+        Assert.IsType<FileNotFoundException>(Assert.Single(HostPlayer.Exceptions));
+        Assert.Empty(Directory.GetFiles(fromFile));
 
         var reports = new ConcurrentQueue<string>();
         z.Unzip(Zip, fromFile, (c, t) => reports.Enqueue(c + "/" + t));
