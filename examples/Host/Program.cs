@@ -18,12 +18,16 @@ public static class Program
     [DllImport("user32.dll")]
     static extern void HostSetWindowTitle(string title);
 
+    static StandInServer server;
     static MainScene main;
     static int jumpsSeen;
 
     public static void Main(string[] args)
     {
-        var server = new StandInServer(System.IO.Path.Combine(Application.persistentDataPath, "server")).Start();
+        // A run is a fresh install, as the stand-in server and PlayerPrefs start empty: no comment cache is left
+        // from a run whose server handed out the same ids.
+        Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "HLSunnyHost-" + Environment.ProcessId);
+        server = new StandInServer(System.IO.Path.Combine(Application.persistentDataPath, "server")).Start();
         HostSetWindowTitle(Application.productName);
         SceneManager.sceneLoaded += (scene, mode) =>
         {
@@ -56,6 +60,7 @@ public static class Program
             before = after;
         }
         server.Stop();
+        System.IO.Directory.Delete(Application.persistentDataPath, true);
     }
 
     static void Run(string[] c)
@@ -98,6 +103,11 @@ public static class Program
                 }
                 main.Engine.RunCommand(command);
                 break;
+            case "comment":
+                server.AddComment(main.Engine.Page.CurrentData.ScenarioLabelData.ScenarioLabel,
+                    new Utage.HL.AdvDanmu.DanmakuJsonData { ScenarioId = int.Parse(c[1]), Content = string.Join(" ", c.Skip(2)),
+                        Time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+                return;
             case "wait":
                 HostPlayer.Run(float.Parse(c[1], CultureInfo.InvariantCulture));
                 return;
@@ -105,7 +115,7 @@ public static class Program
                 Show(Find(c[1]).transform, "");
                 return;
             default:
-                Console.WriteLine("commands: click PATH, type PATH TEXT, text ID, command OBJECT METHOD [ARG3], wait SECONDS, show PATH, quit");
+                Console.WriteLine("commands: click PATH, type PATH TEXT, text ID, comment SCENE TEXT, command OBJECT METHOD [ARG3], wait SECONDS, show PATH, quit");
                 return;
         }
         HostPlayer.Run(0.5f);
@@ -134,13 +144,17 @@ public static class Program
         }
     }
 
-    /// <summary>Every active object's path with its text, lock and toggle state.</summary>
+    /// <summary>Every active object's path (#2, #3 for same-named siblings) with its text, lock and toggle state.</summary>
     static Dictionary<string, string> Snapshot()
     {
         var result = new Dictionary<string, string>();
-        void Walk(Transform t, string path)
+        void Walk(Transform t, string parent)
         {
-            path += "/" + t.name;
+            string path = parent + "/" + t.name;
+            for (int n = 2; result.ContainsKey(path); n++)
+            {
+                path = parent + "/" + t.name + "#" + n; // same-named siblings, such as comments or list items
+            }
             result[path] = Describe(t.gameObject);
             foreach (Transform child in t)
             {
