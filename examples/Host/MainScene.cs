@@ -10,7 +10,7 @@ using Utage.HL.AdvDanmu;
 
 /// <summary>
 /// The main scene (HLSunny / HLSunnyMobile) as its scene file would hold it: the engine, HLSystem, the title, stand
-/// mode, the comments page, popups and dialogs, with buttons wired as the inspector would. Tests reuse it.
+/// mode, CG mode in the gallery, the comments page, popups and dialogs, with buttons wired as the inspector would. Tests reuse it.
 /// </summary>
 public class MainScene
 {
@@ -108,6 +108,22 @@ public class MainScene
             tv.Hide();
             s.StandMode.Open();
         });
+
+        // CG mode in the gallery: one variant item with its value page
+        var cg = Build.Add<CgMode>("CgMode", tv.gallery.transform);
+        cg.engine = s.Engine;
+        var cgItem = Build.Add<CgModeTaggedDiffItem>("face", cg.transform);
+        cgItem.tagName = "face";
+        cgItem.cgMode = cg;
+        cgItem.diffValues = new List<string> { "cg01_a", "cg01_b", "cg01_c" };
+        cgItem.texts = new List<string> { "01", "02", "03" };
+        cgItem.curDiffValue = "cg01_a";
+        cgItem.text = Build.Text("Text", cgItem.transform, "01");
+        cgItem.prevButton = Build.Button("Prev", cgItem.transform, cgItem.OnPrevButtonClick);
+        cgItem.nextButton = Build.Button("Next", cgItem.transform, cgItem.OnNextButtonClick);
+        Build.Button("Value", cgItem.transform, cgItem.OnValueButtonClick);
+        cgItem.ValuePage = Build.Add<CgModeDiffValuePage>("ValuePage", cg.transform, false);
+        cgItem.ValuePage.listView = List("List", cgItem.ValuePage.transform, ButtonPrefab("Item").gameObject);
 
         // Comments
         BuildComments(s, root, layout, config, serverUrl);
