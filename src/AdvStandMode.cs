@@ -110,6 +110,8 @@ public class AdvStandMode : UguiView
         // The first background group is the default; bglist must hold at least one group or this
         // throws.
         currentBgDiffs = bglist[0]; // 默认
+        // The view fills the time list again for the default background; it keeps one that has values.
+        View.diffView.time.diffValues = null;
         // currentPose is cleared above so that ShowCharacter runs InitCharacter for this
         // character.
         ShowCharacter("迟菓");
@@ -320,7 +322,11 @@ public class AdvStandMode : UguiView
                 var index = poseKeys.IndexOf(value);
                 currentPose = currentPoses[index];
                 currentName = currentPose.levels[nameLevel];
-                engine.Param.SetParameter<string>(ParamKeyName, currentName);
+                // Dress, action and face start at the new pose's first entries, as the view shows.
+                currentDress = currentPose.dresses[0];
+                currentAction = currentPose.actions[0];
+                currentFace = currentPose.faces[0];
+                UpdateParam();
                 if (isDebug)
                 {
                     JumpScenario(DebugScenarioStandModeFg);
@@ -331,6 +337,8 @@ public class AdvStandMode : UguiView
                 }
                 View.Init(currentPose, poseKeys, config);
                 View.UpdateText("pose", value);
+                View.UpdateText("level", currentName);
+                UpdateUI();
             }
         }
         else if (tagName == "bg")

@@ -35,7 +35,7 @@ public class StandModeView : LayoutView
 
     /// <summary>
     /// Fills the selectors from a pose. The background keeps its value and the time list is only
-    /// filled while it is empty, since both carry over between characters.
+    /// filled while it is empty, since both carry over between characters (an open empties it).
     /// </summary>
     public void Init(AdvStandModeCharacterPose pose, List<string> poseKeys, AdvStandModeConfig config)
     {
@@ -53,7 +53,7 @@ public class StandModeView : LayoutView
 
         if (diffView.time.diffValues == null || diffView.time.diffValues.Count == 0)
         {
-            diffView.time.Init(config.timelist, false);
+            diffView.time.Init(config.timelist, true);
         }
     }
 

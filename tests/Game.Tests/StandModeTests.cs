@@ -53,7 +53,7 @@ public class StandModeTests : PlayerTest
         Is("chara_name", "迟菓A_1", "StandModeFg");
         Assert.Equal("0 制服 站立 普通", string.Join(" ", P("chara_level"), P("chara_dress"), P("chara_action"), P("chara_face")));
         Assert.Equal("A 迟菓A_1 制服 站立 普通 01 am", string.Join(" ", items.Select(i => i.curDiffValue)));
-        Assert.Equal("A 01 01 01 01 01 am", string.Join(" ", items.Select(i => i.text.text)));
+        Assert.Equal("A 01 01 01 01 01 01", string.Join(" ", items.Select(i => i.text.text)));
 
         Tap(d.face, "Next");
         Is("chara_face", "微笑", "StandModeFace");
@@ -66,7 +66,8 @@ public class StandModeTests : PlayerTest
         Is("chara_name", "迟菓A_2", "StandModeLevel");
         Tap(d.pose, "Next");
         Is("chara_name", "迟菓B_2", "StandModeFg");
-        Assert.Equal("B", d.pose.text.text);
+        Assert.Equal("制服 抱臂 普通", string.Join(" ", P("chara_dress"), P("chara_action"), P("chara_face")));
+        Assert.Equal("B 02 01 01 01", string.Join(" ", items.Take(5).Select(i => i.text.text)));
         Assert.Equal(3, d.action.diffValues.Count);
         s.StandModeView.namesGroup.toggles[1].isOn = true;
         Is("chara_name", "夏葵A_1", "StandModeFg");
@@ -93,25 +94,31 @@ public class StandModeTests : PlayerTest
         Choose(d.time, 2);
         Is("bg_name", "bg01_n", "StandModeBg");
         Assert.Equal("n", P("chara_time"));
+        Choose(d.bg, 2);
+        Assert.Equal(new[] { "am" }, d.time.diffValues);
 
         Assert.False(s.TitleView.gameObject.activeSelf);
         Tap(s.StandModeView, "BackToTitle");
         Assert.True(s.TitleView.gameObject.activeSelf);
         Assert.False(s.StandMode.gameObject.activeSelf);
         Assert.Equal("bg01_am", P("bg_name"));
+        s.StandMode.Open();
+        Tap(d.time, "Next");
+        Is("bg_name", "bg01_pm", "StandModeBg");
         Assert.Empty(HostPlayer.Exceptions);
     }
 
     [Fact]
-    public void DebugGridsListThePoseATapJumpsAndTheInfoPanelShowsAndCopies()
+    public void DebugGridsListThePoseAlsoAfterAPoseChangeATapJumpsAndTheInfoPanelShowsAndCopies()
     {
         Open(true);
         var v = s.StandModeView;
         HLUguiDebugButtonItem Entry(HLUguiGridPage grid, int i) => grid.grid.GetChild(i).GetComponent<HLUguiDebugButtonItem>();
         Assert.True(v.debugUI.activeSelf);
         Assert.Equal("DebugStandModeFg", s.Engine.LastJump);
-        Assert.Equal(new[] { "站立", "挥手" }, Enumerable.Range(0, v.actionGridPage.grid.childCount).Select(i => Entry(v.actionGridPage, i).text.text));
-        Assert.Equal(3, v.faceGridPage.grid.childCount);
+        string Texts(HLUguiGridPage grid) => string.Join(" ", Enumerable.Range(0, grid.grid.childCount).Select(i => Entry(grid, i).text.text));
+        Assert.Equal("站立 挥手", Texts(v.actionGridPage));
+        Assert.Equal("普通 微笑 生气", Texts(v.faceGridPage));
 
         Tap(Entry(v.faceGridPage, 2).button);
         Is("chara_face", "生气", "StandModeFace");
@@ -125,6 +132,12 @@ public class StandModeTests : PlayerTest
             Tap(button);
             Assert.Equal(value, GUIUtility.systemCopyBuffer);
         }
+
+        Tap(v.diffView.pose, "Next");
+        Assert.Equal("DebugStandModeFg", s.Engine.LastJump);
+        Assert.Equal("抱臂 叉腰 思考 / 普通 害羞 惊讶 哭泣", Texts(v.actionGridPage) + " / " + Texts(v.faceGridPage));
+        Tap(Entry(v.actionGridPage, 1).button);
+        Is("chara_action", "叉腰", "StandModeAction");
     }
 
     [Fact]
