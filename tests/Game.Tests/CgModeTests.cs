@@ -8,12 +8,6 @@ public class CgModeTests : PlayerTest
 {
     static void Tap(Component c, string child) => c.transform.Find(child).GetComponent<Button>().onClick.Invoke();
 
-    public override void Dispose()
-    {
-        PlayerPrefs.SetString("steamID", "");
-        base.Dispose();
-    }
-
     [Fact]
     public void GalleryVariantItemWrapsBothWaysAndItsValuePageChoosesAndCgModeJumps()
     {

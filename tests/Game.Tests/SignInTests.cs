@@ -12,7 +12,6 @@ public abstract class DialogSceneTest : PlayerTest
 
     protected DialogSceneTest(int port = StandInServer.DefaultPort)
     {
-        PlayerPrefs.SetString("steamID", "");
         Application.OpenedUrls.Clear();
         server = new StandInServer().Start(port);
         s = MainScene.Create(server.BaseUrl);

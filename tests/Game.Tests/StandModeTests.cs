@@ -39,12 +39,6 @@ public class StandModeTests : PlayerTest
         return s.StandModeView.diffView;
     }
 
-    public override void Dispose()
-    {
-        PlayerPrefs.SetString("steamID", "");
-        base.Dispose();
-    }
-
     [Fact]
     public void OpensFromTheTitleWithTheFirstPoseBrowsesEveryItemAndGoesBack()
     {
