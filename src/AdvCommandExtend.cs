@@ -15,7 +15,7 @@ public class AdvCommandExtend : MonoBehaviour {
     /// empty.
     /// </summary>
     public void BlurSize(AdvCommandSendMessageByName command) {
-        float blurSize = command.ParseCellOptional(AdvColumnName.Arg3, 2);
+        float blurSize = command.ParseCellOptional(AdvColumnName.Arg3, 2f);
         SpriteCameraGameObject.GetComponentInChildren<Blur>().blurSize = blurSize;
     }
 
@@ -24,9 +24,9 @@ public class AdvCommandExtend : MonoBehaviour {
     /// and 1 second.
     /// </summary>
     public void BlurTime(AdvCommandSendMessageByName command) {
-        float time = command.ParseCellOptional(AdvColumnName.Arg6, 1);
-        float from = (float)command.ParseCellOptional(AdvColumnName.Arg3, 0);
-        float to = (float)command.ParseCellOptional(AdvColumnName.Arg4, 2);
+        float time = command.ParseCellOptional(AdvColumnName.Arg6, 1f);
+        float from = command.ParseCellOptional(AdvColumnName.Arg3, 0f);
+        float to = command.ParseCellOptional(AdvColumnName.Arg4, 2f);
         Blur blur = SpriteCameraGameObject.GetComponentInChildren<Blur>();
         // If the sprite camera has no Blur component, the command does nothing.
         if (blur) {
@@ -39,9 +39,9 @@ public class AdvCommandExtend : MonoBehaviour {
     /// Works the same way as BlurTime, but drives the Bloom intensity instead of the blur size.
     /// </summary>
     public void BloomTime(AdvCommandSendMessageByName command) {
-        float time = command.ParseCellOptional(AdvColumnName.Arg6, 1);
-        float from = (float)command.ParseCellOptional(AdvColumnName.Arg3, 0);
-        float to = (float)command.ParseCellOptional(AdvColumnName.Arg4, 2);
+        float time = command.ParseCellOptional(AdvColumnName.Arg6, 1f);
+        float from = command.ParseCellOptional(AdvColumnName.Arg3, 0f);
+        float to = command.ParseCellOptional(AdvColumnName.Arg4, 2f);
 
         Bloom bloom = SpriteCameraGameObject.GetComponentInChildren<Bloom>();
 

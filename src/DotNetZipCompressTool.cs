@@ -15,13 +15,12 @@ public static class DotNetZipCompressTool
     {
         try
         {
-            Ionic.Zip.ZipFile zipStream = new Ionic.Zip.ZipFile(outputFilePath);
+            // Disposed when the try block ends, also when Save throws.
+            using Ionic.Zip.ZipFile zipStream = new Ionic.Zip.ZipFile(outputFilePath);
             Debug.Log(dir);
             // AddItem takes either a file or a folder path.
             zipStream.AddItem(dir);
             zipStream.Save();
-            // Dispose is skipped if Save throws, since it is not in a finally block.
-            zipStream.Dispose();
 
         }
         catch (Exception e)

@@ -62,9 +62,9 @@ public class HLImageEffect : MonoBehaviour
 
                     if (!shaderName.Equals("None"))
                     {
-                        // Each call makes a new Material per child, and while the effect is on
-                        // this happens every frame.
-                        rawImage.material = new Material(Shader.Find(shaderName));
+                        // A child gets a new Material only when it has none with this shader yet.
+                        if (rawImage.material == null || rawImage.material.shader != Shader.Find(shaderName))
+                            rawImage.material = new Material(Shader.Find(shaderName));
                     }
                     else
                     {

@@ -164,7 +164,7 @@ public class HLUpdate : MonoBehaviour
 
     void DownloadResFailedCallBack(string error)
     {
-        tipsUI.ShowTips("下载失败：" + error, HLTipsUI.TipsType.error);
+        GetFailBack("下载失败：" + error);
     }
 
     void SetSlider(float process, string tex)

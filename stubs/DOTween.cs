@@ -353,6 +353,11 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        public static bool IsActive(this Tween t)
+        {
+            return !t.isKilled;
+        }
+
         public static T Play<T>(this T t) where T : Tween
         {
             if (!t.isKilled && !(t.isBackwards ? t.position <= 0 : t.isComplete))

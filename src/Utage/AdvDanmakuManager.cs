@@ -234,6 +234,8 @@ namespace Utage {
             }
 
             Tween tween = item.Play(delayTime);
+            // Finished and killed tweens are dropped, so the list holds only live ones.
+            playingTweens.RemoveAll(t => !t.IsActive());
             playingTweens.Add(tween);
 
             lineOption.lineNo = item.lineNo;

@@ -70,12 +70,18 @@ namespace Utage {
             }
         }
 
+        RectTransform _textRectTransform;
+
         public RectTransform TextRectTransform {
             get {
-                return GetComponent<RectTransform>();
+                if(_textRectTransform == null) {
+                    _textRectTransform = GetComponent<RectTransform>();
+                }
+
+                return _textRectTransform;
             }
             set {
-                TextRectTransform = value;
+                _textRectTransform = value;
             }
         }
 

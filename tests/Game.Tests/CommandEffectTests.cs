@@ -42,6 +42,11 @@ public class CommandEffectTests : PlayerTest
         Assert.InRange(bloom.intensity, 1.1f, 2.9f);
         HostPlayer.Run(1f);
         Assert.Equal(3, bloom.intensity);
+        Run("BlurSize", "2.5");
+        Run("BloomTime", "0.5", "1.5", "0.5");
+        Assert.True(blur.blurSize == 2.5f && bloom.intensity == 0.5f);
+        HostPlayer.Run(0.6f);
+        Assert.Equal(1.5f, bloom.intensity);
         Run("VideoPlayStart");
         Assert.False(s.CommandExtend.VideoGallery.activeSelf);
         Run("VideoPlayEnd");
@@ -52,6 +57,9 @@ public class CommandEffectTests : PlayerTest
         Run("OldPhoto", "On");
         HostPlayer.Step();
         Assert.Equal("Custom/OldPhoto", camera.replacementShader.name);
+        var kept = images[1].material;
+        HostPlayer.Step();
+        Assert.Same(kept, images[1].material);
         images[0].material = null;
         HostPlayer.Step();
         Assert.All(images, i => Assert.Equal("Custom/OldPhoto", i.material.shader.name));

@@ -130,6 +130,13 @@ public class DanmakuTests : PlayerTest
         Assert.True(HostPlayer.RunUntil(() => got != null, 60));
         Assert.Equal("hello", got.DataList.Last().Content);
         Assert.Equal(new[] { "hello1" }, server.GetComments("Scene1").Skip(12).Select(c => c.Content + c.ScenarioId));
+        var outcomes = new List<string>();
+        foreach (var label in new[] { "Scene1", null })
+        {
+            main.Danmaku.danmakuNetworkManager.SendDanmaku(server.PostUrl, new DanmakuJsonData { Label = label, Content = "x" }, () => outcomes.Add("ok " + label), () => outcomes.Add("failed " + label));
+        }
+        Assert.True(HostPlayer.RunUntil(() => outcomes.Count == 2, 60));
+        Assert.Equal(new[] { "failed ", "ok Scene1" }, outcomes.OrderBy(o => o));
     }
 
     [Fact]

@@ -63,7 +63,11 @@ public class UpdaterTests : PlayerTest
         File.WriteAllText(Local("version.ver"), "v1.zip");
         var tips = BootScene.Build(Serve(false).FilesUrl, true).tipsUI.transform;
         Assert.True(HostPlayer.RunUntil(() => Fetched().Count >= 2 && tips.Cast<Transform>().Any(t => t.gameObject.activeSelf && t.GetComponent<Text>().color.Equals(Color.red)), 60));
+        string pack = Path.Combine(Application.persistentDataPath, "server", "v2.zip");
+        File.Move(pack, pack + ".held");
         File.WriteAllText(Path.Combine(Application.persistentDataPath, "server", "version.ver"), "v1.zip\r\nv2.zip\r\n");
+        Assert.True(HostPlayer.RunUntil(() => Fetched().Count(p => p == "/files/v2.zip") == 2, 60)); // a failed pack restarts the update
+        File.Move(pack + ".held", pack);
         Assert.True(HostPlayer.RunUntil(() => SceneManager.LoadedScenes.Contains("HLSunnyMobile"), 60));
         Assert.Equal("/files/v2.zip", Fetched().Last());
         Assert.Equal("v2.zip", File.ReadAllText(Local("version.ver")));

@@ -114,8 +114,9 @@ public class WidgetTests : PlayerTest
         Assert.Equal(0, ad.canvasGroup.alpha);
         Run(0.32f);
         Assert.Equal(1, ad.canvasGroup.alpha);
+        ad.ShowAd(new AdConfigButton { Url = "https://example.com/ad2" });
         button.onClick.Invoke();
-        Assert.Equal("https://example.com/ad", Assert.Single(Application.OpenedUrls));
+        Assert.Equal("https://example.com/ad2", Assert.Single(Application.OpenedUrls));
 
         manager.Close();
         Run(0.26f);

@@ -54,6 +54,7 @@ namespace Utage.HL
 						.SetEase(Ease.Linear);
 
 			// Reads _config at click time, so the URL from the latest ShowAd is opened.
+			openButton.onClick.RemoveAllListeners();
 			openButton.onClick.AddListener(() => {
 				Application.OpenURL(_config.Url);
 			});

@@ -29,10 +29,10 @@ namespace Utage.HL {
         /// </summary>
         public void ShowFeedback(string key)
         {
-            var popup = UIPopup.GetPopup(KFeedbackInfo);
             var item = infoConfig.GetItem(key);
             if (item != null)
             {
+                var popup = UIPopup.GetPopup(KFeedbackInfo);
                 var title = item.title;
                 popup.Data.SetLabelsTexts(new [] { title });
                 // Order matters: bottom goes to image 0 and icon to image 1, as

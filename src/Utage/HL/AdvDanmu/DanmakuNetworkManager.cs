@@ -47,6 +47,10 @@ namespace Utage.HL.AdvDanmu
             PostRequest(url, postData, (request, response) =>
             {
                 Debug.Log(response?.DataAsText);
+                if (response != null && response.StatusCode == 200 && (JsonConvert.DeserializeObject(response.DataAsText) as JObject)?["status"]?.ToString() == Success)
+                    onSuccess?.Invoke();
+                else
+                    onFailed?.Invoke();
             });
         }
         
