@@ -16,11 +16,11 @@ public static class DotNetZipCompressTool
         try
         {
             // Disposed when the try block ends, also when Save throws.
-            using Ionic.Zip.ZipFile zipStream = new Ionic.Zip.ZipFile(outputFilePath);
+            using Ionic.Zip.ZipFile zipFile = new Ionic.Zip.ZipFile(outputFilePath);
             Debug.Log(dir);
             // AddItem takes either a file or a folder path.
-            zipStream.AddItem(dir);
-            zipStream.Save();
+            zipFile.AddItem(dir);
+            zipFile.Save();
 
         }
         catch (Exception e)

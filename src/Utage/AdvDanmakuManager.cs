@@ -105,10 +105,10 @@ namespace Utage {
             if(_scnId > 0 && _command != null) {
                 string label = engine.Page.CurrentData.ScenarioLabelData.ScenarioLabel;
                 List<DanmakuJsonData> jsonDatas = database.QueryDataList(label, _scnId);
-                DanmakuResponseData reseponse = new DanmakuResponseData();
-                reseponse.Label = label;
-                reseponse.DataList = jsonDatas;
-                PlayList.Add(reseponse);
+                DanmakuResponseData response = new DanmakuResponseData();
+                response.Label = label;
+                response.DataList = jsonDatas;
+                PlayList.Add(response);
 
                 ShowDanmaku(_scnId, _command);
             }
@@ -224,9 +224,9 @@ namespace Utage {
             // By default it waits until the previous item has cleared the screen, plus 0.5 s. If
             // the new item is slower than the last, it only waits for the last one's entry time
             // plus 0.5 s.
-            float delayTime = item.duration - item.exitViewTime + 0.5f;
+            float delayTime = item.duration - item.exitViewTime + lineOption.minDelayTime;
             if(item.moveSpeed < lineOption.lastItemMoveSpeed) {
-                delayTime = lineOption.lastItemEnterViewTime + 0.5f;
+                delayTime = lineOption.lastItemEnterViewTime + lineOption.minDelayTime;
             }
             // The first item in a row starts with no delay.
             if(lineOption.curTextId == 0) {
@@ -245,10 +245,9 @@ namespace Utage {
         }
 
         private GameObject GetDanmuGameObject() {
-            GameObject _itemObject = null;
-            _itemObject = Instantiate(itemPrefab, transform);
-            cachedItems.Add(_itemObject);
-            return _itemObject;
+            GameObject itemObject = Instantiate(itemPrefab, transform);
+            cachedItems.Add(itemObject);
+            return itemObject;
         }
 
 

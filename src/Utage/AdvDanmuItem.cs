@@ -104,47 +104,47 @@ namespace Utage {
         }
 
         private Color GetColorFromDanmakuColor(DanmakuColor danmakuColor) {
-            Color _white = Color.white;
+            Color color = Color.white;
 
             switch (danmakuColor) {
                 case DanmakuColor.Red:
-                    ColorUtility.TryParseHtmlString("#ff3a3b", out _white);
+                    ColorUtility.TryParseHtmlString("#ff3a3b", out color);
                     break;
                 case DanmakuColor.Orange:
-                    ColorUtility.TryParseHtmlString("#fdc101", out _white);
+                    ColorUtility.TryParseHtmlString("#fdc101", out color);
                     break;
                 case DanmakuColor.Yellow:
-                    ColorUtility.TryParseHtmlString("#ffff01", out _white);
+                    ColorUtility.TryParseHtmlString("#ffff01", out color);
                     break;
                 case DanmakuColor.LightGreen:
-                    ColorUtility.TryParseHtmlString("#bcf800", out _white);
+                    ColorUtility.TryParseHtmlString("#bcf800", out color);
                     break;
                 case DanmakuColor.Green:
-                    ColorUtility.TryParseHtmlString("#00cd00", out _white);
+                    ColorUtility.TryParseHtmlString("#00cd00", out color);
                     break;
                 case DanmakuColor.Aqua:
-                    ColorUtility.TryParseHtmlString("#07e3d7", out _white);
+                    ColorUtility.TryParseHtmlString("#07e3d7", out color);
                     break;
                 case DanmakuColor.Blue:
-                    ColorUtility.TryParseHtmlString("#6857ff", out _white);
+                    ColorUtility.TryParseHtmlString("#6857ff", out color);
                     break;
                 case DanmakuColor.Purple:
-                    ColorUtility.TryParseHtmlString("#a400ff", out _white);
+                    ColorUtility.TryParseHtmlString("#a400ff", out color);
                     break;
                 case DanmakuColor.Pink:
-                    ColorUtility.TryParseHtmlString("#ff9de6", out _white);
+                    ColorUtility.TryParseHtmlString("#ff9de6", out color);
                     break;
                 case DanmakuColor.Black:
-                    ColorUtility.TryParseHtmlString("#000000", out _white);
+                    ColorUtility.TryParseHtmlString("#000000", out color);
                     break;
                 case DanmakuColor.Gray:
-                    ColorUtility.TryParseHtmlString("#a0a0a0", out _white);
+                    ColorUtility.TryParseHtmlString("#a0a0a0", out color);
                     break;
                 default:
                     return Color.white;
             }
 
-            return _white;
+            return color;
         }
 
         public void UpdateStartPosition(int lineNo) {

@@ -104,10 +104,10 @@ namespace Utage.HL.AdvDanmu
             var danmakuId = jsonData.DanmakuId;
             var star = Convert.ToInt32(jsonData.IsStar);
             // Cached server rows are always stored as not from the current user.
-            var cu = 0;
-            var sq =
-                $"INSERT INTO Danmaku(Label,ScenarioId,SteamName,Content,Time,Color,IsStar,IsCurrentUser,DanmakuId) VALUES ('{Escape(label)}',{scenarioId},'{steamName}','{content}',{time},{color},{star},{cu},{danmakuId})";
-            Database.ExecuteNonQuery(sq);
+            var isCurrentUser = 0;
+            var sqlQuery =
+                $"INSERT INTO Danmaku(Label,ScenarioId,SteamName,Content,Time,Color,IsStar,IsCurrentUser,DanmakuId) VALUES ('{Escape(label)}',{scenarioId},'{steamName}','{content}',{time},{color},{star},{isCurrentUser},{danmakuId})";
+            Database.ExecuteNonQuery(sqlQuery);
         }
 
         /// <summary>
