@@ -54,9 +54,9 @@ public class HLImageEffect : MonoBehaviour
         // on each child.
         foreach (Transform childLayerGroup in graphicManager.transform)
         {
-            foreach (Transform childLayer in childLayerGroup.gameObject.transform)
+            foreach (Transform childLayer in childLayerGroup)
             {
-                foreach (Transform child in childLayer.transform)
+                foreach (Transform child in childLayer)
                 {
                     var rawImage = child.GetComponent<RawImage>();
 

@@ -31,8 +31,8 @@ public class HLSystem : MonoBehaviour
     {
         // This looks up the window whose title equals the product name, so it must run before the
         // title is changed.
-        var ptr = HLSystem.FindWindow(null, Application.productName);
-        HLSystem.SetWindowText(ptr, "Sunnyrain Lovestory Trial");
+        var ptr = FindWindow(null, Application.productName);
+        SetWindowText(ptr, "Sunnyrain Lovestory Trial");
     }
 
     void SetPerformanceParams()

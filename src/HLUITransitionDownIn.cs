@@ -42,7 +42,7 @@ public class HLUITransitionDownIn : MonoBehaviour, ITransition
         Playing = true;
         this.canvasGroup.alpha = 1f;
         // Alpha is forced to 1 first so the close always fades the full range over 0.2 seconds.
-        this.canvasGroup.DOFade(0f, 0.2f).SetEase(Ease.Linear).OnComplete(new TweenCallback(this.StopPlaying));
+        this.canvasGroup.DOFade(0f, 0.2f).SetEase(Ease.Linear).OnComplete(StopPlaying);
     }
 
     public void Open()
@@ -55,7 +55,7 @@ public class HLUITransitionDownIn : MonoBehaviour, ITransition
         // slide up by different amounts.
         this.bgTransform.localPosition = bgMoveFromPosition;
 
-        Transform canvasTransform = canvasGroup.gameObject.transform;
+        Transform canvasTransform = canvasGroup.transform;
         canvasTransform.localPosition = canvasMoveFromPosition;
 
         this.canvasGroup.DOFade(1f, 0.2f).SetEase(Ease.Linear);
@@ -64,7 +64,7 @@ public class HLUITransitionDownIn : MonoBehaviour, ITransition
         this.bgCanvasGroup.DOFade(1f, 0.15f).SetEase(Ease.Linear).SetDelay(0.15f);
         // Only the background move clears Playing; it is the last to finish, at 0.2 + 0.3 = 0.5
         // seconds, while the canvas tweens end by 0.3 seconds.
-        this.bgTransform.DOLocalMove(new Vector3(0f, 0f, 0f), 0.3f).SetEase(Ease.OutExpo).OnComplete(new TweenCallback(this.StopPlaying)).SetDelay(0.2f);
+        this.bgTransform.DOLocalMove(new Vector3(0f, 0f, 0f), 0.3f).SetEase(Ease.OutExpo).OnComplete(StopPlaying).SetDelay(0.2f);
     }
 
     private void StopPlaying()

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UnityEngine.Events;
 
 public class HLWaring : MonoBehaviour
 {
@@ -16,22 +15,22 @@ public class HLWaring : MonoBehaviour
     public void OnOpen(System.Action yesAct, System.Action noAct)
     {
         gameObject.SetActive(true);
-        yes.onClick.AddListener(new UnityAction(() =>
+        yes.onClick.AddListener(() =>
         {
             if (yesAct != null)
             {
                 yesAct();
             }
             OnClose();
-        }));
-        no.onClick.AddListener(new UnityAction(() =>
+        });
+        no.onClick.AddListener(() =>
         {
             if (noAct != null)
             {
                 noAct();
             }
             OnClose();
-        }));
+        });
     }
 
     public void OnClose()

@@ -32,8 +32,7 @@ public class HLWebRequest : MonoBehaviour
             }
             success?.Invoke(Encoding.UTF8.GetString(response.Data));
         };
-        HTTPRequest request;
-        request = new HTTPRequest(new Uri(url), HTTPMethods.Post);
+        HTTPRequest request = new HTTPRequest(new Uri(url), HTTPMethods.Post);
         request.SetHeader("Content-Type", "application/json;charset=utf-8");
         request.RawData = Encoding.UTF8.GetBytes(data);
         request.Callback = OnFinish;

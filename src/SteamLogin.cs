@@ -159,8 +159,7 @@ public class SteamLogin : MonoBehaviour
             case 2: input += "=="; break;
             case 3: input += "="; break;
         }
-        byte[] dstBuffer;
-        dstBuffer = System.Convert.FromBase64String(input);
+        byte[] dstBuffer = System.Convert.FromBase64String(input);
 
         return System.Text.Encoding.GetEncoding("utf-8").GetString(dstBuffer);
     }

@@ -27,7 +27,7 @@ namespace Utage {
             pooledObjects = new List<GameObject>();
             foreach (ObjectPoolItem item in itemsToPool) {
                 for (int i = 0; i < item.amountToPool; i++) {
-                    GameObject obj = (GameObject)Instantiate(item.objectToPool, item.parent);
+                    GameObject obj = Instantiate(item.objectToPool, item.parent);
                     obj.SetActive(false);
                     pooledObjects.Add(obj);
                 }
@@ -48,7 +48,7 @@ namespace Utage {
 
             foreach (ObjectPoolItem item in itemsToPool) {
                 if (item.objectToPool.CompareTag(tag) && item.shouldExpand) {
-                    GameObject obj = (GameObject)Instantiate(item.objectToPool, item.parent);
+                    GameObject obj = Instantiate(item.objectToPool, item.parent);
                     obj.SetActive(false);
                     pooledObjects.Add(obj);
                     return obj;

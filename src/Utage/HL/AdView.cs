@@ -72,7 +72,7 @@ namespace Utage.HL
 			canvasGroup.DOFade(0.0f, 0.3f)
 							   .SetEase(Ease.InBack).OnComplete(() => {
 								   gameObject.SetActive(false);
-							   }); ;
+							   });
 		}
 
 

@@ -125,7 +125,7 @@ namespace Utage.HL.AdvDanmu
         {
             // [{appid}]/[{version} ([{platform}; {language}])
 
-            return string.Format(GameTitle + "/" + GameVersion + " (" + GetPlatformName() + "; " + Language + ")", new object[0]);
+            return string.Format(GameTitle + "/" + GameVersion + " (" + GetPlatformName() + "; " + Language + ")");
         }
 
         private string GetPlatformName()
