@@ -3,7 +3,7 @@ using Colorful;
 using UnityEngine;
 using Xunit;
 
-// J21: the bleach bypass image effect.
+// The bleach bypass image effect.
 public class BleachTests : PlayerTest
 {
     [Fact]

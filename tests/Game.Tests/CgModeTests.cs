@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Utage;
 using Xunit;
 
-// J4: the gallery's CG variant item steps, wraps and chooses on its value page; CgMode writes cgmode_<tag> and jumps.
+// The gallery's CG variant item steps, wraps and chooses on its value page; CgMode writes cgmode_<tag> and jumps.
 public class CgModeTests : PlayerTest
 {
     static void Tap(Component c, string child) => c.transform.Find(child).GetComponent<Button>().onClick.Invoke();

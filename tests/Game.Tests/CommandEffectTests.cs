@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Utage;
 using Xunit;
 
-// J17: AdvCommandExtend and HLImageEffect run by SendMessageByName commands on object "AdvCommandExtend".
+// AdvCommandExtend and HLImageEffect run by SendMessageByName commands on object "AdvCommandExtend".
 public class CommandEffectTests : PlayerTest
 {
     readonly MainScene s;

@@ -12,7 +12,7 @@ using Utage;
 using Utage.HL.AdvDanmu;
 using Xunit;
 
-// J5-J8, J22: comments played, sent, listed and set in the main scene against the stand-in server.
+// Comments played, sent, listed and set in the main scene against the stand-in server.
 public class DanmakuTests : PlayerTest
 {
     const int T = 1700000000;

@@ -3,7 +3,7 @@ using UnityEngine;
 using Utage.HL;
 using Xunit;
 
-// J10: DialogManager.ShowYesNo; J9: PopupManager's BgmInfo and FeedbackInfo popups.
+// DialogManager.ShowYesNo; PopupManager's BgmInfo and FeedbackInfo popups.
 public class DialogTests : DialogSceneTest
 {
     public DialogTests() : base(0)

@@ -29,7 +29,7 @@ public abstract class DialogSceneTest : PlayerTest
     protected static string Label(string popup) => GameObject.Find(popup)?.GetComponentInChildren<TextMeshProUGUI>().text;
 }
 
-// J11: the sign-in and trial dialogs, the web view and the login POST.
+// The sign-in and trial dialogs, the web view and the login POST.
 public class SignInTests : DialogSceneTest
 {
     UniWebView Yes()

@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-// J3: the default stand mode config is read from a file when the loader is made.
+// The default stand mode config is read from a file when the loader is made.
 public class StandModeDefaultConfigTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Utage;
 using Xunit;
 
-// J1, J2: stand mode opened by the title's button with the shipped config; then its branches.
+// Stand mode opened by the title's button with the shipped config; then its branches.
 public class StandModeTests : PlayerTest
 {
     MainScene s;

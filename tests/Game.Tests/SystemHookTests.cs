@@ -9,7 +9,7 @@ using Utage.HL;
 using Utage.HL.AdvDanmu;
 using Xunit;
 
-// J16: HLSystem's start and the hooks that scenario commands and UI events call.
+// HLSystem's start and the hooks that scenario commands and UI events call.
 public class SystemHookTests : PlayerTest
 {
     [DllImport("user32.dll")]

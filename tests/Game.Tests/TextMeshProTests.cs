@@ -6,7 +6,7 @@ using Utage;
 using static TransitionTests;
 using Xunit;
 
-// J20: TextMeshPro glue: backlog entries, choices, log text.
+// TextMeshPro glue: backlog entries, choices, log text.
 public class TextMeshProTests : PlayerTest
 {
     static AdvUguiBacklogTMP Entry(bool multiText)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J12: HLTitleScenario.Open shows the title view; a stored steamID unlocks gallery and stand mode.
+// HLTitleScenario.Open shows the title view; a stored steamID unlocks gallery and stand mode.
 public class TitleTests : DialogSceneTest
 {
     public TitleTests() : base(0)

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using Utage;
 using Xunit;
 
-// J18: screen transitions, ribbon and button animations, the hide toggle.
+// Screen transitions, ribbon and button animations, the hide toggle.
 public class TransitionTests : PlayerTest
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;

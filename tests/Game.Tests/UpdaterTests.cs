@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J13: the boot scene's HLUpdate downloads the missing resource packs from the stand-in server, unzips them and loads the game.
+// The boot scene's HLUpdate downloads the missing resource packs from the stand-in server, unzips them and loads the game.
 public class UpdaterTests : PlayerTest
 {
     StandInServer server;

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J15: HLWebRequest's Get, Post and Post_BestHttp against the loopback stand-in server.
+// HLWebRequest's Get, Post and Post_BestHttp against the loopback stand-in server.
 public class WebRequestTests : PlayerTest
 {
     readonly StandInServer server;

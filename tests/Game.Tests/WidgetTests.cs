@@ -9,7 +9,7 @@ using Utage;
 using Utage.HL;
 using Xunit;
 
-// J19: small widgets.
+// Small widgets.
 public class WidgetTests : PlayerTest
 {
     [Fact]

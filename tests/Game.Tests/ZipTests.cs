@@ -7,7 +7,7 @@ using Ionic.Zip;
 using UnityEngine;
 using Xunit;
 
-// J14: DotNetZipCompressTool makes archives, DotNetZipExtract unpacks them with progress and skips entries leaving the folder;
+// DotNetZipCompressTool makes archives, DotNetZipExtract unpacks them with progress and skips entries leaving the folder;
 // a missing archive is logged on the frame loop and the process goes on.
 public class ZipTests : PlayerTest
 {
